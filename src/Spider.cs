@@ -826,9 +826,9 @@ public class Spider : AbstractRule {
                 }
                 else
                 {
-                    foreach(CardScript _cs in _storeCard)
+                    foreach(CardScript _cs3 in _storeCard)
                     {
-                        Destroy(_cs.gameObject);
+                        Destroy(_cs3.gameObject);
                     }
                 }
             }
@@ -866,11 +866,12 @@ public class Spider : AbstractRule {
         }
 
 
-        //Return first hint
+        //Return first hint; the other ghosts go
         if(n == 1)
         {
             for(int i = retVal.Count - 1; i > 0; i--)
             {
+                DestroyImmediate(retVal[i].hintDeck.gameObject);
                 retVal.RemoveAt(i);
             }
         }
