@@ -200,9 +200,9 @@ public class Spider : AbstractRule {
         }
 
         // Foundation cards are numbered after the dealt cards, so index stays unique over all
-        // cards.
+        // cards. As in GenerateBoard, a daily challenge has none.
         int _startAs = _nbCard;
-        if(Globals.Instance.stack_finished.val > 0)
+        if(Globals.Instance.stack_finished.val > 0 && !Globals.Instance.isDailyChallenge)
         {
             for(int i = 0; i < Globals.Instance.stack_finished.val; i++)
             {
