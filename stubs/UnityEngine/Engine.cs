@@ -89,7 +89,7 @@ namespace UnityEngine
         /// </summary>
         public static bool Click(GameObject go)
         {
-            var data = new PointerEventData { pointerPress = go, pointerEnter = go };
+            var data = new PointerEventData { pointerEnter = go };
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 IPointerClickHandler[] handlers = Handlers<IPointerClickHandler>(t.gameObject);
@@ -103,7 +103,7 @@ namespace UnityEngine
         /// <summary>Drags the first object and drops it on the second (null: on nothing).</summary>
         public static bool Drag(GameObject from, GameObject to)
         {
-            var data = new PointerEventData { pointerDrag = from, pointerPress = from };
+            var data = new PointerEventData();
             for (Transform t = from.transform; t != null; t = t.parent)
             {
                 IBeginDragHandler[] begin = Handlers<IBeginDragHandler>(t.gameObject);
@@ -227,11 +227,10 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public GameObject pointerPress, pointerDrag, pointerEnter;
+        public GameObject pointerEnter;
     }
 
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IPointerClickHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
         {
             return new Quaternion { euler = new Vector3(Wrap(v.x), Wrap(v.y), Wrap(v.z)) };
         }
-        public static Quaternion Euler(float x, float y, float z) { return Euler(new Vector3(x, y, z)); }
         static float Wrap(float a) { a %= 360; return a < 0 ? a + 360 : a; }
         public Vector3 eulerAngles { get { return euler; } }
         public override string ToString() { return euler.ToString(); }
@@ -78,7 +77,6 @@ namespace UnityEngine
     {
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     }
 

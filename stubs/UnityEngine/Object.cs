@@ -137,7 +137,6 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         public bool enabled = true;
-        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -157,12 +156,6 @@ namespace UnityEngine
             co.Step();
             if (!co.done) Engine.coroutines.Add(co);
             return co;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in Engine.coroutines)
-                if (co.owner == this) co.done = true;
         }
 
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
