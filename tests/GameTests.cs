@@ -295,6 +295,8 @@ public class GameTests : SceneTest
         Board();
         Set(0, C.Spade, 7, 6);
         Set(1, C.Heart, 8);
+        // A second place for the run: only the first hint is shown.
+        Set(2, C.Heart, 8);
         Engine.Click(Find("Hint"));
         HintScript h = Ghosts().Single();
         Assert.Same(Col(0), h.startDeck);
