@@ -92,6 +92,8 @@ public class HomeTests : SceneTest
     public void DailyDealIsTheSameEachTimeAndLeavesTheClassicGame()
     {
         Load("Home");
+        // A daily challenge deals without the finished runs' foundation cards.
+        Globals.Instance.stack_finished.val = 1;
         Engine.Click(Find("Classic"));
         Engine.Run(0.2f);
         string file = Path.Combine(dir, "local", "globals.json"), json = File.ReadAllText(file);
