@@ -114,7 +114,7 @@ public static class Program
             var property = m as PropertyInfo;
             if (property != null && (property.GetGetMethod() == null || property.GetIndexParameters().Length > 0)) continue;
             Type type = field != null ? field.FieldType : property.PropertyType;
-            if (typeof(Delegate).IsAssignableFrom(type) || typeof(UnityEventBase).IsAssignableFrom(type)) continue;
+            if (typeof(Delegate).IsAssignableFrom(type) || type.Namespace == "UnityEngine.Events") continue;
             try
             {
                 line.Append(" " + m.Name + "=" + Format(field != null ? field.GetValue(c) : property.GetValue(c)));

@@ -44,8 +44,6 @@ public abstract class AbstractRule : MonoBehaviour {
             _d.nb_start = drawDecksStart[i];
             drawDecks.Add(_d);
         }
-        // The stock deals from its highest pile first.
-        if (drawDecks.Count > 1) drawDecks[drawDecks.Count - 2].interact = true;
         for (int i = 0; i < asDecksCount; i++)
             asDecks.Add(MakeDeck<DeckAs>(deck, "Foundation " + i, _index++, new Vector3(110 * i, 0, 0)));
     }

@@ -201,25 +201,18 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase
-    {
-        internal abstract UnityEventBase Copy();
-    }
-
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
         public void Invoke() { foreach (UnityAction a in calls.ToArray()) a(); }
-        internal override UnityEventBase Copy() { return new UnityEvent { calls = new List<UnityAction>(calls) }; }
     }
 
-    public class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0>
     {
         List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in calls.ToArray()) a(arg0); }
-        internal override UnityEventBase Copy() { return new UnityEvent<T0> { calls = new List<UnityAction<T0>>(calls) }; }
     }
 }
 

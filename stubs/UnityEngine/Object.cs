@@ -27,8 +27,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Copies a GameObject with its children and components (or a component with its object).
-        /// Fields that point inside the copied tree are pointed at the copies, lists and events are
-        /// copied; the copy is a root named "NAME(Clone)".
+        /// Fields that point inside the copied tree are pointed at the copies; the copy is a root
+        /// named "NAME(Clone)".
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -69,14 +69,6 @@ namespace UnityEngine
                 {
                     object v = f.GetValue(c);
                     if (v is Object o && map.TryGetValue(o, out Object to)) f.SetValue(c, to);
-                    else if (v is Events.UnityEventBase e) f.SetValue(c, e.Copy());
-                    else if (v is IList list && !(v is Transform))
-                    {
-                        IList copy = v is Array a ? (IList)a.Clone() : (IList)Activator.CreateInstance(v.GetType(), v);
-                        for (int i = 0; i < copy.Count; i++)
-                            if (copy[i] is Object item && map.TryGetValue(item, out Object mapped)) copy[i] = mapped;
-                        f.SetValue(c, copy);
-                    }
                 }
             }
         }
