@@ -61,10 +61,10 @@ public class DayVignetteScript : MonoBehaviour {
 
         _dt = dt;
         // Months before the install month of the same year are hidden: fully transparent, with the
-        // previous button alpha saved in currentAlpha.
+        // previous button alpha saved in currentAlpha (kept when an earlier call already hid it).
         if (dt.Month < Globals.Instance.dayInstall.val.Month && dt.Year == Globals.Instance.dayInstall.val.Year)
         {
-            currentAlpha = _btn.GetComponent<Image>().color.a;
+            currentAlpha = (_btn.GetComponent<Image>().color.a == 0) ? currentAlpha : _btn.GetComponent<Image>().color.a;
             _btn.GetComponent<Image>().color = new Color(0,31/255f,1/255f,0);
             txtDate.color = new Color(1, 1, 1, 0);
             cadre.color = new Color(1, 1, 1, 0);
@@ -148,9 +148,9 @@ public class DayVignetteScript : MonoBehaviour {
 	
         if(isLerping)
         {
-            // Advancing by twice deltaTime finishes the animation in 0.5 seconds; Lerp clamps
-            // values past 1.
-            lerpFactor += Time.deltaTime * 2;
+            // Advancing by twice deltaTime finishes the animation in 0.5 seconds; the clamp keeps
+            // the fade from passing its target on the last frame.
+            lerpFactor = Mathf.Clamp01(lerpFactor + Time.deltaTime * 2);
             rt.anchorMin = Vector2.Lerp(fromMinLerp, toMinLerp, lerpFactor);
             rt.anchorMax = Vector2.Lerp(fromMaxLerp, toMaxLerp, lerpFactor);
 

@@ -133,7 +133,8 @@ abstract public class Tween : MonoBehaviour
 	{
 		if (effect == Effect.Loop) 
 		{
-			Play(); 
+			if (_isReverse) PlayReverse();
+			else Play();
 		}
 		else if (effect == Effect.Pong) 
 		{
@@ -166,6 +167,8 @@ abstract public class Tween : MonoBehaviour
 		Init(mfrom);
 		startTime = Time.time;
 		lerp = 0;
+		mStarted = false;
+		_isReverse = false;
 		_isForward = true;
 	}
 	
@@ -177,6 +180,8 @@ abstract public class Tween : MonoBehaviour
 		Init(mfrom);
 		startTime = Time.time;
 		lerp = 0;
+		mStarted = false;
+		_isForward = false;
 		_isReverse = true;
 	}
 }

@@ -130,14 +130,14 @@ public class TweenColor : MonoBehaviour
                 // Only the alpha of the tween is used; RGB stays at the start colour, so colour
                 // changes between from and to are ignored in this mode.
                 var evalColor = mfrom + (mto - mfrom) * curve.Evaluate(lerp);
-                graphic.color = new Color(mfrom.r, mfrom.g, mfrom.b, evalColor.a);
+                if (graphic != null) graphic.color = new Color(mfrom.r, mfrom.g, mfrom.b, evalColor.a);
                 foreach (var s in shadowsEffects)
                 {
                     // Shadow colours keep their own RGB and follow only the tweened alpha.
                     s.effectColor = new Color(s.effectColor.r, s.effectColor.g, s.effectColor.b, evalColor.a);
                 }
             }
-            else
+            else if (graphic != null)
                 graphic.color = mfrom + (mto - mfrom) * curve.Evaluate(lerp);
             if (applyOnChildren)
             {
@@ -175,7 +175,8 @@ public class TweenColor : MonoBehaviour
     {
         if (effect == Effect.Loop)
         {
-            Play();
+            if (_isReverse) PlayReverse();
+            else Play();
         }
         else if (effect == Effect.Pong)
         {
@@ -205,9 +206,11 @@ public class TweenColor : MonoBehaviour
         mto = to;
         // The start colour is applied at once so the delay period shows from, not whatever colour
         // was there before.
-        graphic.color = mfrom;
+        if (graphic != null) graphic.color = mfrom;
         startTime = Time.time;
         lerp = 0;
+        mStarted = false;
+        _isReverse = false;
         _isForward = true;
     }
 
@@ -216,9 +219,11 @@ public class TweenColor : MonoBehaviour
         InitG();
         mfrom = to;
         mto = from;
-        graphic.color = mfrom;
+        if (graphic != null) graphic.color = mfrom;
         startTime = Time.time;
         lerp = 0;
+        mStarted = false;
+        _isForward = false;
         _isReverse = true;
     }
 }

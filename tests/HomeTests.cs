@@ -153,6 +153,14 @@ public class HomeTests : SceneTest
         Engine.Run(0.6f);
         Assert.Equal(0, c.cgToFade.alpha);
         Assert.Equal(0, c.cadre.color.a);
+        // Hidden twice, then shown: the alpha it had before it was first hidden comes back.
+        DateTime d = Today.AddDays(-n);
+        c._btn.image.color = new Color(0, 0, 0, 0.5f);
+        c.SetDate(d, false);
+        c.SetDate(d, false);
+        Globals.Instance.dayInstall.val = d;
+        c.SetDate(d, true);
+        Assert.Equal(0.5f, c.txtDate.color.a);
     }
 
     [Fact]

@@ -74,6 +74,22 @@ public class TweenTests : SceneTest
     }
 
     [Fact]
+    public void TweenColorOnAParentTintsItsChildrenAndLoopsInReverse()
+    {
+        GameObject go = new GameObject("P");
+        go.SetActive(false);
+        Image child = Views.MakeImage("Inner", go.transform);
+        TweenColor t = go.AddComponent<TweenColor>();
+        t.applyOnChildren = true;
+        t.from = new Color(0, 0, 0, 0);
+        t.effect = TweenColor.Effect.Loop;
+        t.playOnStart = TweenColor.PlayOnStart.PlayReverse;
+        go.SetActive(true);
+        Frames(5, 0.25f);
+        Near(new Color(0.75f, 0.75f, 0.75f, 0.75f), child.color);
+    }
+
+    [Fact]
     public void TweenAnchorPlayedByButtonEndsOnTarget()
     {
         TweenAnchor a = Anchor(out RectTransform rt);
@@ -115,6 +131,10 @@ public class TweenTests : SceneTest
         Near(V(0), Rt(t).anchoredPosition);
         Engine.Frame(0.5f);
         Near(new Vector2(50, 0), Rt(t).anchoredPosition);
+        // Played again while it plays: the delay counts again.
+        t.Play();
+        Engine.Frame(0.5f);
+        Near(V(0), Rt(t).anchoredPosition);
     }
 
     [Fact]
