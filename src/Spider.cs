@@ -37,7 +37,7 @@ public class Spider : AbstractRule {
         {
             for(int i = 0; i < _d.nb_start; i++)
             {
-                _go = Instantiate(card) as GameObject;
+                _go = Instantiate(card);
                 CardScript _c = _go.GetComponent<CardScript>();
                 _c.ms = FindObjectOfType<MainScript>();
                 _c.showing = false;
@@ -67,7 +67,7 @@ public class Spider : AbstractRule {
             DeckGame _d = gameDecks[i];
             for(int j = 0; j < test[i]; j++)
             {            
-                _go = Instantiate(card) as GameObject;
+                _go = Instantiate(card);
                 CardScript _c = _go.GetComponent<CardScript>();
                 _c.ms = FindObjectOfType<MainScript>();
                 _c.showing = false;
@@ -84,7 +84,7 @@ public class Spider : AbstractRule {
             {
                 for(int j = 0; j < 13; j++)
                 {
-                    _go = Instantiate(card) as GameObject;
+                    _go = Instantiate(card);
                     CardScript _c = _go.GetComponent<CardScript>();
                     _c.ms = FindObjectOfType<MainScript>();
                     _c.showing = true;
@@ -732,10 +732,10 @@ public class Spider : AbstractRule {
             _hintDeck.transform.localScale = Vector3.one;
             // The ghost starts where the real card lies, so the hint slides from there.
             _hintDeck.transform.position = _cs.deck.transform.TransformPoint(_cs.deck.CalculPosition(_cs.deck.GetIndexOfCard(_cs), _cs.deck.current_y));
-            DeckGame _h = _hintDeck.AddComponent<DeckGame>() as DeckGame;
+            DeckGame _h = _hintDeck.AddComponent<DeckGame>();
             _h.InitCards();
 
-            GameObject c = Instantiate(Globals.Instance.cardPrefab) as GameObject;
+            GameObject c = Instantiate(Globals.Instance.cardPrefab);
             CardScript _c = c.GetComponent<CardScript>();
             _h.AddCard(_c, false);
             c.transform.localScale = Vector3.one;
@@ -773,7 +773,7 @@ public class Spider : AbstractRule {
                     if(!_cs2.free) continue;
 
 
-                    GameObject c = Instantiate(Globals.Instance.cardPrefab) as GameObject;
+                    GameObject c = Instantiate(Globals.Instance.cardPrefab);
                     CardScript _c = c.GetComponent<CardScript>();
 
                     _storeCard.Add(_c);
@@ -801,7 +801,7 @@ public class Spider : AbstractRule {
                     _hintDeck.transform.SetParent(gameBoard);
                     _hintDeck.transform.localScale = Vector3.one;
                     _hintDeck.transform.position = _position;
-                    DeckGame _h = _hintDeck.AddComponent<DeckGame>() as DeckGame;
+                    DeckGame _h = _hintDeck.AddComponent<DeckGame>();
                     _h.InitCards();
 
                     // Added in reverse, so the hint deck keeps the column's order.
@@ -909,10 +909,10 @@ public class Spider : AbstractRule {
         _hintDeck.transform.SetParent(gameBoard);
         _hintDeck.transform.position = drawDecks[_indexDeckDraw].transform.position;
         _hintDeck.transform.localScale = Vector3.one;
-        DeckGame _h = _hintDeck.AddComponent<DeckGame>() as DeckGame;
+        DeckGame _h = _hintDeck.AddComponent<DeckGame>();
         _h.InitCards();
 
-        GameObject c = Instantiate(Globals.Instance.cardPrefab) as GameObject;
+        GameObject c = Instantiate(Globals.Instance.cardPrefab);
         CardScript _c = c.GetComponent<CardScript>();
 
         if(_cs == null)
