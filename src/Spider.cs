@@ -47,25 +47,25 @@ public class Spider : AbstractRule {
             }
         }
 
-        List<int> test = new List<int>();
+        List<int> _nbCards = new List<int>();
         for(int i = 0; i < 10; i++)
-            test.Add(gameDecks[i].nb_start);
+            _nbCards.Add(gameDecks[i].nb_start);
         
         // Takes the 13 cards of each finished run away from the columns, one column after another.
         // With one finished run, columns 0 to 2 lose two cards and columns 3 to 9 lose one.
         for(int i = 0; i < 13 * Globals.Instance.stack_finished.val; i++)
         {
-            test[i % 10]--;
+            _nbCards[i % 10]--;
         }
 
-        // Sorting largest first gives the fuller columns to the lowest deck indexes. test always
+        // Sorting largest first gives the fuller columns to the lowest deck indexes. _nbCards always
         // holds ten counts, so gameDecks must hold exactly ten columns.
-        test.Sort((a, b) => b.CompareTo(a));
+        _nbCards.Sort((a, b) => b.CompareTo(a));
 
         for(int i = 0; i < gameDecks.Count; i++)
         {
             DeckGame _d = gameDecks[i];
-            for(int j = 0; j < test[i]; j++)
+            for(int j = 0; j < _nbCards[i]; j++)
             {            
                 _go = Instantiate(card);
                 CardScript _c = _go.GetComponent<CardScript>();
@@ -755,7 +755,7 @@ public class Spider : AbstractRule {
         {
             foreach(DeckGame _d2 in gameDecks)
             {
-                bool _test = false;
+                bool _found = false;
                 // Ghost depth starts one above the source's top card, so the ghosts draw over the
                 // column.
                 int z = _d.cards[_d.cards.Count - 1].depth + 1;
@@ -786,14 +786,14 @@ public class Spider : AbstractRule {
                     if(IsValideMove(_cs2, _d2))
                     {
                         _position = _cs2.deck.transform.TransformPoint(_cs2.deck.CalculPosition(_cs2.deck.GetIndexOfCard(_cs2), _cs2.deck.current_y));
-                        _test = true;
+                        _found = true;
                         break;
                     }
                 }
 
                 // Only runs of two or more cards are kept, because a single top card was already
                 // tried above. Copies of rejected runs are destroyed.
-                if(_storeCard.Count > 1 && _test)
+                if(_storeCard.Count > 1 && _found)
                 {
                     //Create Hint deck
                     GameObject _hintDeck = new GameObject();
@@ -928,11 +928,11 @@ public class Spider : AbstractRule {
         _h.AddCard(_c, false);
         c.transform.localScale = Vector3.one;
 
-        HintScript _s3 = _hintDeck.AddComponent<HintScript>();
+        HintScript _s = _hintDeck.AddComponent<HintScript>();
 
-        _s3.SetMovingHint(drawDecks[_indexDeckDraw], drawDecks[5], _h, true);
+        _s.SetMovingHint(drawDecks[_indexDeckDraw], drawDecks[5], _h, true);
 
-        return _s3;
+        return _s;
 
     }
 
