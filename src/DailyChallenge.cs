@@ -52,7 +52,7 @@ public class DailyChallenge : DataBehaviour
         Globals.Instance.dailyWon.addOnChange(onchange);
     }
 
-    public override void sync(byte[] data, int start, int foo, DataVersion exVersion)
+    public override void sync(byte[] data, int start, int size, DataVersion exVersion)
     {
         // BitConverter uses machine byte order, the same order fill writes in.
         int length = BitConverter.ToInt32(data, start);

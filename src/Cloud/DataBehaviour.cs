@@ -13,6 +13,6 @@ namespace Cloud
         public abstract void fill(byte[] data, int start);
         public abstract int length();
         public abstract void register_onchange(Action onchange);
-        public abstract void sync(byte[] data, int start, int length, DataVersion version);
+        public abstract void sync(byte[] data, int start, int size, DataVersion version);
     }
 }
