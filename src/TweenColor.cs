@@ -80,14 +80,14 @@ public class TweenColor : MonoBehaviour
 
             // GetComponentsInChildren also returns this object's own components, so its shadows
             // can appear twice in the merged array and its Graphic is in childrenGraphics as well.
-            var tmpShad = GetComponentsInChildren<Shadow>();
-            Shadow[] tmpSha = shadowsEffects;
+            var shadowsBelow = GetComponentsInChildren<Shadow>();
+            Shadow[] ownShadows = shadowsEffects;
             // Own shadows first, then every shadow found from here down, copied into one array.
-            shadowsEffects = new Shadow[shadowsEffects.Length + tmpShad.Length];
-            for (int i = 0; i < tmpSha.Length; i++)
-                shadowsEffects[i] = tmpSha[i];
-            for (int i = 0; i < tmpShad.Length; i++)
-                shadowsEffects[i+tmpSha.Length] = tmpShad[i];
+            shadowsEffects = new Shadow[shadowsEffects.Length + shadowsBelow.Length];
+            for (int i = 0; i < ownShadows.Length; i++)
+                shadowsEffects[i] = ownShadows[i];
+            for (int i = 0; i < shadowsBelow.Length; i++)
+                shadowsEffects[i+ownShadows.Length] = shadowsBelow[i];
         }
         if (fromCurrent)
         {
