@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using C = CardScript.eColor;
 
-/// <summary>The Game screen's jobs, played through clicks and drags, and the Spider rules they rest on.</summary>
+/// <summary>The Game screen, played through clicks and drags, and the Spider rules it rests on.</summary>
 public class GameTests : SceneTest
 {
     static readonly int[] run13 = Enumerable.Range(0, 13).Reverse().ToArray();
