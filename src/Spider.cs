@@ -58,8 +58,8 @@ public class Spider : AbstractRule {
             _nbCards[i % 10]--;
         }
 
-        // Sorting largest first gives the fuller columns to the lowest deck indexes. _nbCards always
-        // holds ten counts, so gameDecks must hold exactly ten columns.
+        // Sorting largest first gives the fuller columns to the lowest deck indexes. _nbCards
+        // always holds ten counts, so gameDecks must hold exactly ten columns.
         _nbCards.Sort((a, b) => b.CompareTo(a));
 
         for(int i = 0; i < gameDecks.Count; i++)
